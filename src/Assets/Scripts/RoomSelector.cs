@@ -60,8 +60,8 @@ public class RoomSelector : MonoBehaviour {
 		//Pick one of the rooms with a RoomStartable script
 		RoomStartable[] startableRooms = GetComponentsInChildren<RoomStartable>();
 
-		int transformIdx = UnityEngine.Random.Range(0, startableRooms.Length-1);
-		Room chosenStart = rooms[transformIdx].GetComponent<Room>();
+		int transformIdx = UnityEngine.Random.Range(0, startableRooms.Length);
+		Room chosenStart = startableRooms[transformIdx].GetComponent<Room>();
 
 		return chosenStart;
 	}
