@@ -62,7 +62,7 @@ public class GroupVisual : MonoBehaviour {
 			int nblost = m_currentStudientCount - studientCount;
 			for(int i=0; i < nblost; i++)
 			{
-				Destroy(transform.GetChild(i).gameObject);
+				Destroy(transform.GetChild(studientCount + i).gameObject);
 			}
 
 			m_currentStudientCount = studientCount;
