@@ -65,6 +65,14 @@ public class JobTests
 		Assert.True(Math.Abs(distance.x) < 0.5f && Math.Abs(distance.y) < 0.5f, actual.name + " at " + actual.position + ", not " + expected);
 	}
 
+	//A path from either entrance to the exit
+	private static void PlanTheWayThroughTheLibrary()
+	{
+		Program.Click("Hall");
+		Program.Click("Library");
+		Program.Click("Exit");
+	}
+
 	private static List<Transform> Holders<T>() where T : Component
 	{
 		return Found<T>().Select(c => c.transform.parent).ToList();
@@ -149,9 +157,7 @@ public class JobTests
 	{
 		Start();
 		Room entrance = Entrance();
-		Program.Click("Hall");
-		Program.Click("Library");
-		Program.Click("Exit");
+		PlanTheWayThroughTheLibrary();
 		Assert.Null(GameObject.Find("Start(Clone)"));
 		AssertAt(entrance.transform.position, GameObject.Find("Group(Clone)").transform);
 
@@ -172,9 +178,7 @@ public class JobTests
 		}
 		Engine.Frame(Program.Step);
 		Room entrance = Entrance();
-		Program.Click("Hall");
-		Program.Click("Library");
-		Program.Click("Exit");
+		PlanTheWayThroughTheLibrary();
 
 		Assert.Equal(5, Holders<ObjectUseable>().Distinct().Count());
 		List<Transform> holders = Holders<GroupPathObstacle>();
@@ -193,9 +197,7 @@ public class JobTests
 		Program.Set(levelManager, "m_connectionObstacles", new GameObject[0]);
 		Program.Set(Get<GameObject>(levelManager, "m_StudentGroupPrefab").GetComponent<GroupHealth>(), "m_health", health);
 		Engine.Frame(Program.Step);
-		Program.Click("Hall");
-		Program.Click("Library");
-		Program.Click("Exit");
+		PlanTheWayThroughTheLibrary();
 		return GameObject.Find("Group(Clone)");
 	}
 
