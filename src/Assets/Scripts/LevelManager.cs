@@ -278,7 +278,7 @@ public class LevelManager : MonoBehaviour {
 	
 	public void LoadLevel(int level) {	
 		
-		// WI-3: make sure your logs print out useful information like here the current level
+		// Make sure your logs print out useful information like here the current level
 		int numberOfLevels = GetLevelCount ();
 		int nextLevelIndex = level % numberOfLevels;
 		Debug.Log (string.Format("Loading level {0} ...", nextLevelIndex));
