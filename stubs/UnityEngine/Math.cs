@@ -8,6 +8,8 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 
+		public const float Rad2Deg = 180 / PI;
+
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 
 		public static float Cos(float f) { return (float)Math.Cos(f); }
@@ -118,7 +120,7 @@ namespace UnityEngine
 		public void ToAngleAxis(out float angle, out Vector3 axis)
 		{
 			float clampedW = Math.Clamp(w, -1, 1);
-			angle = 2 * (float)Math.Acos(clampedW) * 180 / Mathf.PI;
+			angle = 2 * (float)Math.Acos(clampedW) * Mathf.Rad2Deg;
 			float s = Mathf.Sqrt(1 - clampedW * clampedW);
 			axis = s < 1E-05f ? new Vector3(1, 0, 0) : new Vector3(x / s, y / s, z / s);
 		}

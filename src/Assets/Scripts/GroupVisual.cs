@@ -96,7 +96,7 @@ public class GroupVisual : MonoBehaviour {
 		Vector3 axis = Vector3.zero;
 		transform.rotation.ToAngleAxis(out angle,out axis);
 
-		float anglez = Mathf.Atan2(dir.y, dir.x) * 180 / Mathf.PI;
+		float anglez = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
 
 		if(axis.z < 0)
 		{
