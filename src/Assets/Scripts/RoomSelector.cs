@@ -60,15 +60,15 @@ public class RoomSelector : MonoBehaviour {
 		//Pick one of the rooms with a RoomStartable script
 		RoomStartable[] startableRooms = GetComponentsInChildren<RoomStartable>();
 
-		int transformIdx = UnityEngine.Random.Range(0, startableRooms.Length);
-		Room chosenStart = startableRooms[transformIdx].GetComponent<Room>();
+		int startableIdx = UnityEngine.Random.Range(0, startableRooms.Length);
+		Room chosenStart = startableRooms[startableIdx].GetComponent<Room>();
 
 		return chosenStart;
 	}
 
 	public bool SelectNextRoom(Room clickedRoom)
 	{
-		bool singleSelection = false;
+		bool roomSelected = false;
 
 		if(m_levelManager != null)
 		{
@@ -93,7 +93,7 @@ public class RoomSelector : MonoBehaviour {
 						m_levelManager.GetCameraManager().OnCameraTargetPosition(clickedRoom.transform.position, m_cameraSizeDuringSelection);
 					}
 
-					singleSelection = true;
+					roomSelected = true;
 
 					//when the clicked room has the RoomEndable script, this is the end room so selection is done
 					bool isEndSelection = clickedRoom.GetComponent<RoomEndable>() != null;
@@ -123,6 +123,6 @@ public class RoomSelector : MonoBehaviour {
 			Debug.Log("Room " + clickedRoom.name + " can t be selected:Exit already selected");
 		}
 
-		return singleSelection;
+		return roomSelected;
 	}
 }
