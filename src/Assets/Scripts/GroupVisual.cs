@@ -26,7 +26,7 @@ public class GroupVisual : MonoBehaviour {
 		if(!m_isFirstUpdate)
 		{
 			Vector3 currentPosition = transform.position;
-			Vector3 newDir = new Vector3(currentPosition.x - m_lastPosition.x, transform.position.y - m_lastPosition.y, 0);
+			Vector3 newDir = new Vector3(currentPosition.x - m_lastPosition.x, currentPosition.y - m_lastPosition.y, 0);
 			newDir.Normalize();
 
 			if(newDir.magnitude != 0)
